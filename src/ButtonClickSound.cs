@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.UI; 
+
+//Plays a press sound when a button is clicked. 
+
+[RequireComponent(typeof(Button))]
+public class ButtonClickSound : MonoBehaviour
+{
+
+    public AudioClip buttonPressSound;
+
+    Button button { get { return GetComponent<Button>(); } }
+    AudioSource source { get { return GetComponent<AudioSource>(); } }
+
+    void OnEnable()
+    {
+        gameObject.AddComponent<AudioSource>();
+
+        source.clip = buttonPressSound;
+        source.playOnAwake = false;
+        button.onClick.AddListener(() => PlaySound());
+    }
+
+    void PlaySound()
+    {
+        source.PlayOneShot(buttonPressSound);
+    }
+}
