@@ -170,7 +170,7 @@ public class ResultsCalculators : MonoBehaviour
             }
         }
 
-        return new GameManager.RoundDetail(part1Det, part1Det, accuracy, repeatability, classificationText, speedText, score);
+        return new GameManager.RoundDetail(part1Det, part2Det, accuracy, repeatability, classificationText, speedText, score);
     }
 
     /// <summary>
