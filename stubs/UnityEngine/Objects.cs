@@ -41,7 +41,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         public readonly List<GameObject> children = new List<GameObject>();
-        public GameObject parent { get; private set; }
+        internal GameObject parent;
 
         public GameObject(string name, GameObject parent = null)
         {
@@ -120,7 +120,6 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
         public RequireComponent(Type requiredComponent) { }
