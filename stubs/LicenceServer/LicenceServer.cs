@@ -9,7 +9,7 @@ using System.Web;
 
 public static class LicenceServer
 {
-    public const int Port = 8719;
+    const int Port = 8719;
 
     public static void Main()
     {

@@ -95,7 +95,7 @@ namespace UnityEngine
             return obj.parent != null ? Shown(obj.parent) : roots.Contains(obj);
         }
 
-        public static IEnumerable<GameObject> Tree(GameObject obj)
+        internal static IEnumerable<GameObject> Tree(GameObject obj)
         {
             return new[] { obj }.Concat(obj.children.SelectMany(Tree));
         }
