@@ -14,11 +14,19 @@ public class ButtonClickSound : MonoBehaviour
 
     void OnEnable()
     {
-        gameObject.AddComponent<AudioSource>();
+        if (source == null)
+        {
+            gameObject.AddComponent<AudioSource>();
+        }
 
         source.clip = buttonPressSound;
         source.playOnAwake = false;
-        button.onClick.AddListener(() => PlaySound());
+        button.onClick.AddListener(PlaySound);
+    }
+
+    void OnDisable()
+    {
+        button.onClick.RemoveListener(PlaySound);
     }
 
     void PlaySound()

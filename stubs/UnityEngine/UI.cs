@@ -37,6 +37,11 @@ namespace UnityEngine.UI
                 calls.Add(call);
             }
 
+            public void RemoveListener(Action call)
+            {
+                calls.Remove(call);
+            }
+
             public void Invoke()
             {
                 foreach (Action call in calls.ToArray())
