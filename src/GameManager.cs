@@ -527,10 +527,17 @@ public class GameManager : MonoBehaviour
 
         string savePath = ReportGenerator.GenerateCertificate(activeName, playerData);
 
-        successMessage.text = "Report and Certificate have been successfully generated, and can be found in the documents folder of this computer at the location below:\n" + savePath;
+        if (savePath == null)
+        {
+            successMessage.text = "The Report and Certificate could not be generated. Please close any open copies of them and try again.";
+        }
+        else
+        {
+            successMessage.text = "Report and Certificate have been successfully generated, and can be found in the documents folder of this computer at the location below:\n" + savePath;
+        }
         closeFinalButtonPanel.GetComponent<Canvas>().enabled = true;
-        // Disabled after one click so the files are written only once per visit.
-        finalGenerateReportsButton.interactable = false;
+        // Disabled after a click that wrote the files so they are written only once per visit.
+        finalGenerateReportsButton.interactable = savePath == null;
     }
 
     void CloseToMenu()

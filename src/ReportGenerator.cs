@@ -17,10 +17,10 @@ public class ReportGenerator : MonoBehaviour
         //Creates directories if they do not exist
         Directory.CreateDirectory(myDocPath);
 
-        // The returned error flag is ignored; the folder path is returned even if a PDF failed.
-        bool success = pdfCreator(playerName, myDocPath, playerDetails);
+        // Returns null in place of the folder path if a PDF failed.
+        bool errorOccured = pdfCreator(playerName, myDocPath, playerDetails);
 
-        return myDocPath;
+        return errorOccured ? null : myDocPath;
     }
 
     /// <summary>
@@ -107,7 +107,7 @@ public class ReportGenerator : MonoBehaviour
                 Paragraph section = new Paragraph("Section " + (i+1));
                 section.Font.Size = 16;
                 section.SpacingBefore = 10;
-                section.Font.IsUnderlined();
+                section.Font.SetStyle(iTextSharp.text.Font.UNDERLINE);
                 section.Alignment = Element.ALIGN_CENTER;
                 doc2.Add(section);
 

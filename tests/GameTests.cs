@@ -135,9 +135,15 @@ public class GameTests
         PassSection(0);
         PassSection(1);
         PassSection(2);
-        Do("press finalGenerateReportsButton");
-
         string folder = Environment.GetEnvironmentVariable("HOME") + "/Documents/Human Calibration/Grace Hopper (" + DateTime.Today.ToString("MM-dd-yyyy") + ")/";
+
+        //A report that can't be written is told, and can be tried again.
+        Directory.CreateDirectory(folder + "Report.pdf");
+        Do("press finalGenerateReportsButton");
+        Assert.StartsWith("The Report and Certificate could not be generated.", Text("successMessage"));
+        Directory.Delete(folder + "Report.pdf");
+
+        Do("press finalGenerateReportsButton");
         Assert.EndsWith("\n" + folder, Text("successMessage"));
         Assert.False(CanPress("finalGenerateReportsButton"));
         Assert.Contains("(Grace Hopper)", PdfText(folder + "Certificate.pdf"));
