@@ -45,9 +45,6 @@ public class ResultsCalculators : MonoBehaviour
     /// </summary>
     public static GameManager.RoundDetail GenerateRoundScores(GameManager.SlideDetail[] part1Det, GameManager.SlideDetail[] part2Det, int sectionNo)
     {
-        GameManager.SlideDetail[] Part1Det = part1Det;
-        GameManager.SlideDetail[] Part2Det = part2Det;
-
         double correctCount1 = 0;
         double correctCount2 = 0;
         // Counts slides judged the same way both times, both right or both wrong, since each slide
@@ -55,20 +52,20 @@ public class ResultsCalculators : MonoBehaviour
         double identicalCount = 0;
         for (int j = 0; j < 30; j++)
         {
-            if (Part1Det[j].isCorrect)
+            if (part1Det[j].isCorrect)
             {
                 correctCount1++;
-                if (Part2Det[j].isCorrect)
+                if (part2Det[j].isCorrect)
                 {
                     identicalCount++;
                 }
             }
-            else if (!Part2Det[j].isCorrect)
+            else if (!part2Det[j].isCorrect)
             {
                 identicalCount++;
             }
 
-            if (Part2Det[j].isCorrect)
+            if (part2Det[j].isCorrect)
             {
                 correctCount2++;
             }
@@ -87,22 +84,22 @@ public class ResultsCalculators : MonoBehaviour
         {
             if (sectionResults[sectionNo][j])
             {
-                if (!Part1Det[j].isCorrect)
+                if (!part1Det[j].isCorrect)
                 {
                     unJudge++;
                 }
-                if (!Part2Det[j].isCorrect)
+                if (!part2Det[j].isCorrect)
                 {
                     overJudge++;
                 }
             }
             else
             {
-                if (!Part1Det[j].isCorrect)
+                if (!part1Det[j].isCorrect)
                 {
                     unJudge--;
                 }
-                if (!Part2Det[j].isCorrect)
+                if (!part2Det[j].isCorrect)
                 {
                     overJudge--;
                 }
@@ -124,9 +121,9 @@ public class ResultsCalculators : MonoBehaviour
         string speedText = string.Empty;
         for (int j = 0; j < 30; j++)
         {
-            slowCount1 = slowCount1 + Part1Det[j].timeFromLastSlide;
-            slowCount2 = slowCount2 + Part2Det[j].timeFromLastSlide;
-            slowCount3 = slowCount3 + Part1Det[j].timeFromLastSlide + Part2Det[j].timeFromLastSlide;
+            slowCount1 = slowCount1 + part1Det[j].timeFromLastSlide;
+            slowCount2 = slowCount2 + part2Det[j].timeFromLastSlide;
+            slowCount3 = slowCount3 + part1Det[j].timeFromLastSlide + part2Det[j].timeFromLastSlide;
         }
         double avgFirstGlanceSpeed = slowCount1 / 30;
         double avgSecondGlanceSpeed = slowCount2 / 30;
@@ -160,11 +157,11 @@ public class ResultsCalculators : MonoBehaviour
         int score = 0;
         for (int j = 0; j < 30; j++)
         {
-            if (Part1Det[j].isCorrect && !Part2Det[j].isCorrect)
+            if (part1Det[j].isCorrect && !part2Det[j].isCorrect)
             {
                 score--;
             }
-            else if (!Part1Det[j].isCorrect && Part2Det[j].isCorrect)
+            else if (!part1Det[j].isCorrect && part2Det[j].isCorrect)
             {
                 score++;
             }
