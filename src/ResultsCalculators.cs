@@ -74,8 +74,8 @@ public class ResultsCalculators : MonoBehaviour
         double accuracy = (((correctCount1 + correctCount2) / 60) * 100);
         double repeatability = ((identicalCount / 30) * 100);
 
-        double unJudge = 0;
-        double overJudge = 0;
+        double rejectBias1 = 0;
+        double rejectBias2 = 0;
         string classificationText = string.Empty;
         // Errors on pass slides (wrongly failed) add one; errors on fail slides (wrongly passed)
         // subtract one. A negative total means more bad parts passed; zero counts as
@@ -86,27 +86,27 @@ public class ResultsCalculators : MonoBehaviour
             {
                 if (!part1Det[j].isCorrect)
                 {
-                    unJudge++;
+                    rejectBias1++;
                 }
                 if (!part2Det[j].isCorrect)
                 {
-                    overJudge++;
+                    rejectBias2++;
                 }
             }
             else
             {
                 if (!part1Det[j].isCorrect)
                 {
-                    unJudge--;
+                    rejectBias1--;
                 }
                 if (!part2Det[j].isCorrect)
                 {
-                    overJudge--;
+                    rejectBias2--;
                 }
 
             }
         }
-        if (unJudge + overJudge < 0)
+        if (rejectBias1 + rejectBias2 < 0)
         {
             classificationText = ("Under Rejector");
         }
