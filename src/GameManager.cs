@@ -392,8 +392,7 @@ public class GameManager : MonoBehaviour
 
             //Sets the player first name
             string[] splitNames = playerName.Split(' ');
-            // The branch is chosen by the length of name, not by the number of split words.
-            if (name.Length > 1)
+            if (splitNames.Length > 1)
             {
                 firstName = splitNames[0];
             }
